@@ -1,0 +1,73 @@
+using BJJ.Base.Define;
+using BJJ.Base.ModelBase;
+using BJJ.Base.ViewModel;
+using BJJ.BLL.NetApp;
+using BJJ.Controls.Extend;
+using GalaSoft.MvvmLight.Command;
+using System;
+using System.Collections.ObjectModel;
+using System.Windows;
+using System.Windows.Media;
+
+namespace NORNETO.Base.ViewModel.Balance {
+	public partial class CostChargeViewModel : ControlViewModel
+	{
+		/// <summary>
+		/// This reads through to the current tab and raises no change itself. Loaded raises it.
+		/// </summary>
+		public ImageSource QrCode
+		{
+			get { return curTabViewModel.QrCode; }
+		}
+
+		public String ChargeTypeName
+		{
+			get { return curTabViewModel.ChargeTypeName; }
+		}
+
+		public ObservableCollection<ViewModelBase> TabControlList
+		{
+			get; set;
+		}
+
+		public int TabSelectedIndex
+		{
+			get; set;
+		}
+
+		public RelayCommand GridLoadedCmd
+		{
+			get; set;
+		}
+
+		public RelayCommand<RoutedEventWithElement> TabSelectChangedCmd
+		{
+			get; set;
+		}
+
+		public override void StartViewModel()
+		{
+		}
+
+		private void Loaded()
+		{
+			// Re-raises the read-through properties so the view shows the current tab's values.
+			OnPropertyChanged("ChargeTypeName");
+			OnPropertyChanged("QrCode");
+		}
+
+		private void InitTabData()
+		{
+		}
+
+		private void TabSelectChanged(RoutedEventWithElement routeeventobj)
+		{
+			ConfigTabResultEvtEventArgs configTabResultEvtEventArgs = new ConfigTabResultEvtEventArgs();
+			// LocalKind is cast to EnumHelpModel. A value with no member gives a null name.
+			configTabResultEvtEventArgs.HelpModleType = Enum.GetName(typeof(EnumHelpModel), (EnumHelpModel)curTabViewModel.ChargeItemModel.LocalKind);
+			configTabResultEvtEventArgs.ServiceItemID = curTabViewModel.ChargeItemModel.ServiceItemID;
+			configTabResultEvtEventArgs.LocalKind = curTabViewModel.ChargeItemModel.LocalKind;
+			AppDataProxy.Instance.OnSetHelperEvt(this, configTabResultEvtEventArgs);
+		}
+	}
+}
