@@ -1,5 +1,6 @@
 using BJJ.Base.AlipayService;
 using BJJ.Base.ConfigTool;
+using BJJ.Base.Core.Enum;
 using BJJ.Base.Define;
 using BJJ.Base.HardwareService;
 using BJJ.Base.LogService;
@@ -8,6 +9,7 @@ using BJJ.Base.NetService;
 using BJJ.Base.ViewModel;
 using BJJ.Base.WebApiService;
 using BJJ.Business.AppData.AnalyseData;
+using CommonServiceLocator;
 using GalaSoft.MvvmLight.Command;
 using NORNETO.Base.Model;
 using QRCoderDemo.Utility;
@@ -53,6 +55,80 @@ namespace NORNETO.Base.ViewModel.Balance {
 		public ImageSource QrCode
 		{
 			get; set;
+		}
+
+		public bool IsValidated
+		{
+			get; set;
+		}
+
+		public String CustomerCode
+		{
+			get; set;
+		}
+
+		public String MachineCode
+		{
+			get; set;
+		}
+
+		public int MachineStep
+		{
+			get; set;
+		}
+
+		public String ChargeCost
+		{
+			get; set;
+		}
+
+		public String ActualChargeCost
+		{
+			get; set;
+		}
+
+		public String ActualDonateCost
+		{
+			get; set;
+		}
+
+		public String XmlChargeCost
+		{
+			get; set;
+		}
+
+		public Visibility MachineKeyboardVisibility
+		{
+			get; set;
+		} = Visibility.Visible;
+
+		private String currentQrPayCodeURL;
+
+		/// <summary>
+		/// The current payment code url; QrCode shows its QR image.
+		/// </summary>
+		public String CurrentQrPayCodeURL
+		{
+			get { return currentQrPayCodeURL; }
+			set {
+				currentQrPayCodeURL = value;
+				CreateQrCode(value);
+			}
+		}
+
+		public String CurrentQrPayCodeIdentityId
+		{
+			get; set;
+		}
+
+		public eChargeType ChargeType
+		{
+			get; set;
+		}
+
+		protected AlipayServiceClient Aliclient
+		{
+			get;
 		}
 
 		/// <summary>
@@ -168,6 +244,19 @@ namespace NORNETO.Base.ViewModel.Balance {
 				QrCode = QRcode.BufferToBitmapSource(ref codeBuffer);
 				OnPropertyChanged("QrCode");
 			}
+		}
+
+		/// <summary>
+		/// Takes the codes and the step from the machine settings; the tab is valid when both
+		/// codes are set.
+		/// </summary>
+		protected void UpdateCostTabValidate()
+		{
+			BalanceConfigModel balanceCfg = ServiceLocator.Current.GetInstance<BalanceConfigModel>();
+			CustomerCode = balanceCfg.CustomerCode;
+			MachineCode = balanceCfg.MachineCode;
+			MachineStep = balanceCfg.MachineStep;
+			IsValidated = !string.IsNullOrEmpty(CustomerCode) && !string.IsNullOrEmpty(MachineCode);
 		}
 
 		protected virtual bool ValidateCost()

@@ -12,6 +12,8 @@ using System.Windows.Media;
 namespace NORNETO.Base.ViewModel.Balance {
 	public partial class CostChargeViewModel : ControlViewModel
 	{
+		private BaseTabChargeViewModel curTabViewModel;
+
 		/// <summary>
 		/// This reads through to the current tab and raises no change itself. Loaded raises it.
 		/// </summary>

@@ -28,7 +28,7 @@ using GalaSoft.MvvmLight.Command;
 
 
 
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 
 
@@ -59,19 +59,39 @@ namespace NORNETO.Base.ViewModel.Balance
 
     {
 
+        public CostTabChargeVM(string header, int lkind, int ikind) : base(header, lkind, ikind)
+
+        {
+
+        }
+
+
+
         #region Property
 
 
 
-        public string ChargeCost
+        private readonly BalanceConfigModel machineSettings = ServiceLocator.Current.GetInstance<BalanceConfigModel>();
+
+
+
+        public ObservableCollection<string> ExtraServices
 
         {
 
             get;
 
-            set;
+        } = new ObservableCollection<string>();
 
-        }
+
+
+        public ObservableCollection<BJJ.Base.Model.ServicesEventsItemModel> DonateTimeEventDurations
+
+        {
+
+            get;
+
+        } = new ObservableCollection<BJJ.Base.Model.ServicesEventsItemModel>();
 
 
 
@@ -215,6 +235,16 @@ namespace NORNETO.Base.ViewModel.Balance
             // init charge t cost list
 
             ChargeTCostList = new ObservableCollection<bool?> { false, false, false, false, false, false, false, false, false, true, false };
+
+        }
+
+
+
+        private ObservableCollection<T> GetList<T>(int count)
+
+        {
+
+            return new ObservableCollection<T>(Enumerable.Repeat(default(T), count));
 
         }
 

@@ -24,7 +24,7 @@ using GalaSoft.MvvmLight.Command;
 
 
 
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 
 
@@ -43,6 +43,14 @@ namespace NORNETO.Base.ViewModel.Balance
 
     {
 
+        public PackageTabChargeVM(string header, int lkind, int ikind) : base(header, lkind, ikind)
+
+        {
+
+        }
+
+
+
         #region Property
 
 
@@ -54,6 +62,28 @@ namespace NORNETO.Base.ViewModel.Balance
             get;
 
             set;
+
+        }
+
+
+
+        public int PackSelectedIndex
+
+        {
+
+            get;
+
+            set;
+
+        }
+
+
+
+        public string PackItemProductCode
+
+        {
+
+            get { return ServiceLocator.Current.GetInstance<BalanceConfigModel>().ProductCode; }
 
         }
 

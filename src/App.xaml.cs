@@ -1,0 +1,12 @@
+using log4net;
+using System.Windows;
+
+namespace NORNETO.Base {
+	public partial class App : Application
+	{
+		public ILog AppLogger
+		{
+			get;
+		} = LogManager.GetLogger(typeof(App));
+	}
+}

@@ -1,0 +1,21 @@
+using System;
+
+namespace BJJ.Base.ModelBase {
+	public class ConfigTabResultEvtEventArgs : EventArgs
+	{
+		public String HelpModleType
+		{
+			get; set;
+		}
+
+		public int ServiceItemID
+		{
+			get; set;
+		}
+
+		public int LocalKind
+		{
+			get; set;
+		}
+	}
+}

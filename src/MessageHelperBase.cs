@@ -1,0 +1,5 @@
+namespace BJJ.Base.MessageHelper {
+	public class MessageHelperBase
+	{
+	}
+}
