@@ -149,9 +149,9 @@ namespace NORNETO.Base.ViewModel.Balance {
 					while (enumerator.MoveNext()) {
 						ServiceItemModel serviceItemModel = enumerator.Current;
 						EquipmentModel equipmentModelByServiceItem = switchEquipmentInfoModel.GetEquipmentModelByServiceItem(serviceItemModel.EquipmentItemID);
-						// The first matching service item wins. The lkind check is textual, so
-						// lkind 1 also matches a list holding 12.
-						if ((equipmentModelByServiceItem == null && serviceItemModel.EquipmentItemCode.ToString() == "297") || (equipmentModelByServiceItem != null && (equipmentModelByServiceItem.EquipmentClassID == 23 || equipmentModelByServiceItem.EquipmentClassID == 81 || (equipmentModelByServiceItem.EquipmentClassID == 11 && equipmentModelByServiceItem.EquipmentKindID == 15)) && serviceItemModel.Get("ChargeTypeList").ToString().Contains(lkind.ToString()))) {
+						// The first matching service item wins. lkind must be one of the item's
+						// comma-separated charge types.
+						if ((equipmentModelByServiceItem != null && serviceItemModel.EquipmentItemCode.ToString() == "297") || (equipmentModelByServiceItem != null && (equipmentModelByServiceItem.EquipmentClassID == 23 || equipmentModelByServiceItem.EquipmentClassID == 81 || (equipmentModelByServiceItem.EquipmentClassID == 11 && equipmentModelByServiceItem.EquipmentKindID == 15)) && serviceItemModel.Get("ChargeTypeList").ToString().Split(',').Contains(lkind.ToString()))) {
 							flag = true;
 							i = equipmentModelByServiceItem.EquipmentID;
 							break;
@@ -216,6 +216,11 @@ namespace NORNETO.Base.ViewModel.Balance {
 				}
 			}
 			ChargeTypeList = new ObservableCollection<bool?>();
+			Aliclient = GetAliSrcClient();
+			UpdateCostTabValidate();
+			InitRadioList(ChargeTypeList, 3);
+			CalculateChargeType();
+			InitCommand();
 		}
 
 		public void SetHelper(MessageHelperBase messageHelper)
@@ -225,6 +230,7 @@ namespace NORNETO.Base.ViewModel.Balance {
 		protected virtual void InitCommand()
 		{
 			ChargeCmd = new RelayCommand(delegate {
+				CalculateChargeType();
 				DoCharge();
 			});
 		}
@@ -293,6 +299,8 @@ namespace NORNETO.Base.ViewModel.Balance {
 
 		private void CalculateChargeType()
 		{
+			ChargeType = (eChargeType)ChargeTypeList.IndexOf(true);
+			ChargeTypeName = ChargeType.ToString();
 		}
 	}
 }

@@ -49,6 +49,9 @@ namespace NORNETO.Base.ViewModel.Balance {
 
 		public override void StartViewModel()
 		{
+			GridLoadedCmd = new RelayCommand(Loaded);
+			TabSelectChangedCmd = new RelayCommand<RoutedEventWithElement>(TabSelectChanged);
+			InitTabData();
 		}
 
 		private void Loaded()
@@ -60,10 +63,16 @@ namespace NORNETO.Base.ViewModel.Balance {
 
 		private void InitTabData()
 		{
+			TabControlList = new ObservableCollection<ViewModelBase> {
+				new CostTabChargeVM("金额充值", 1, 8),
+				new PackageTabChargeVM("套餐充值", 2, 8)
+			};
+			curTabViewModel = (BaseTabChargeViewModel)TabControlList[0];
 		}
 
 		private void TabSelectChanged(RoutedEventWithElement routeeventobj)
 		{
+			curTabViewModel = (BaseTabChargeViewModel)TabControlList[TabSelectedIndex];
 			ConfigTabResultEvtEventArgs configTabResultEvtEventArgs = new ConfigTabResultEvtEventArgs();
 			// LocalKind is cast to EnumHelpModel. A value with no member gives a null name.
 			configTabResultEvtEventArgs.HelpModleType = Enum.GetName(typeof(EnumHelpModel), (EnumHelpModel)curTabViewModel.ChargeItemModel.LocalKind);

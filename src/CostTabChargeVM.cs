@@ -713,7 +713,7 @@ namespace NORNETO.Base.ViewModel.Balance
 
 
 
-                if (decimal.Parse(this.ActualChargeCost) >= decimal.Parse(Convert.ToString(5 * this.MachineStep)) && this.ChargeTCostList[9] == false)
+                if (decimal.Parse(this.ActualChargeCost) >= decimal.Parse(Convert.ToString(4 * this.MachineStep)))
 
                 {
 
@@ -761,13 +761,6 @@ namespace NORNETO.Base.ViewModel.Balance
                         case eChargeType.WXPAY3:
 
                             {
-
-                                // Runs before the request, so the window opened here shows the
-                                // current CurrentQrPayCodeURL. The completion handler calls
-                                // WeiXinReply again after storing the new one.
-                                WeiXinReply(); ;
-
-
 
                                 Aliclient.WxPayChargeByModelCompleted -= Aliclient_WxPayChargeByModelCompleted;
 
@@ -868,6 +861,8 @@ namespace NORNETO.Base.ViewModel.Balance
                 }
 
 
+
+                this.CurrentQrPayCodeURL = e.Result.ResultData;
 
                 AliPayWebReply();
 

@@ -1,3 +1,4 @@
+using GalaSoft.MvvmLight.Command;
 using System;
 using System.Windows;
 
@@ -41,6 +42,20 @@ namespace BJJ.Controls.Extend {
 		public bool IsValid
 		{
 			get; set;
+		}
+	}
+
+	/// <summary>
+	/// Makes the RoutedEventWithElement that EventToCommand hands to a command: for a keypad key,
+	/// Value is the key's ClickEvent.
+	/// </summary>
+	public class RoutedEventWithElementConverter : IEventArgsConverter
+	{
+		public object Convert(object value, object parameter)
+		{
+			RoutedEventArgs args = (RoutedEventArgs)value;
+			FrameworkElement element = args.OriginalSource as FrameworkElement;
+			return new RoutedEventWithElement { EventArgs = args, Element = element, Value = element?.DataContext, IsValid = element?.DataContext != null };
 		}
 	}
 }

@@ -254,13 +254,6 @@ namespace NORNETO.Base.ViewModel.Balance
 
                         {
 
-                            // Runs before the request, so the window opened here uses the current
-                            // CurrentQrPayCodeURL. The completion handler reopens it after storing
-                            // the new one.
-                            WeiXinReply(); ;
-
-
-
                             Aliclient.PackageWxPayByModelCompleted -= Aliclient_PackageWxPayByModelCompleted;
 
                             Aliclient.PackageWxPayByModelCompleted += Aliclient_PackageWxPayByModelCompleted;
@@ -368,6 +361,8 @@ namespace NORNETO.Base.ViewModel.Balance
                 }
 
 
+
+                this.CurrentQrPayCodeURL = e.Result.ResultData;
 
                 AliPayWebReply();
 
