@@ -1,0 +1,65 @@
+// Stand-in for the payment service: every answer is a pay url built from the request, on this
+// stand-in's own address; nothing is ever paid.
+using BJJ.Base.AlipayService;
+using System;
+using System.Configuration;
+using System.Globalization;
+
+namespace StandIn {
+	public class AlipayService : IAlipayService
+	{
+		public ChargeResult MoneyChargeByModel(String machineKey, String chargeCost, String donateCost)
+		{
+			return Answer(IsCharge(machineKey, chargeCost), "alipay", "key=" + machineKey + "&cost=" + chargeCost + "&donate=" + donateCost);
+		}
+
+		public ChargeResult MoneyChargeCode(String machineKey, String productCode)
+		{
+			return Answer(!String.IsNullOrEmpty(machineKey) && !String.IsNullOrEmpty(productCode), "alipaycode", "key=" + machineKey + "&product=" + productCode);
+		}
+
+		public ChargeResult WxPayChargeByModel(String machineKey, String chargeCost, String donateCost)
+		{
+			return Answer(IsCharge(machineKey, chargeCost), "wxpay", "key=" + machineKey + "&cost=" + chargeCost + "&donate=" + donateCost);
+		}
+
+		public ChargeResult PackageAliPayByModel(String productCode, String outTradeNo, int packIndex)
+		{
+			return Answer(IsPackage(productCode, outTradeNo, packIndex), "alipay", "product=" + productCode + "&order=" + outTradeNo + "&pack=" + packIndex);
+		}
+
+		public ChargeResult PackageWebPayByModel(String productCode, String outTradeNo, int packIndex)
+		{
+			return Answer(IsPackage(productCode, outTradeNo, packIndex), "web", "product=" + productCode + "&order=" + outTradeNo + "&pack=" + packIndex);
+		}
+
+		public ChargeResult PackageWxPayByModel(String productCode, String outTradeNo, int packIndex)
+		{
+			return Answer(IsPackage(productCode, outTradeNo, packIndex), "wxpay", "product=" + productCode + "&order=" + outTradeNo + "&pack=" + packIndex);
+		}
+
+		private static bool IsCharge(String machineKey, String chargeCost)
+		{
+			decimal cost;
+			return !String.IsNullOrEmpty(machineKey) && decimal.TryParse(chargeCost, NumberStyles.Number, CultureInfo.InvariantCulture, out cost) && cost > 0;
+		}
+
+		private static bool IsPackage(String productCode, String outTradeNo, int packIndex)
+		{
+			return !String.IsNullOrEmpty(productCode) && !String.IsNullOrEmpty(outTradeNo) && packIndex >= 0;
+		}
+
+		/// <summary>
+		/// A WeChat url comes as AuthCodeUrl, any other as ResultData; an invalid request gets
+		/// PARAM_NOT_VALIDATED.
+		/// </summary>
+		private static ChargeResult Answer(bool valid, String kind, String query)
+		{
+			if (!valid) {
+				return new ChargeResult { ErrorCode = (int)ErrorCodeEnum.PARAM_NOT_VALIDATED };
+			}
+			String url = ConfigurationManager.AppSettings["AliPayServiceAddress"] + "/pay/" + kind + "?" + query;
+			return kind == "wxpay" ? new ChargeResult { Success = true, AuthCodeUrl = url } : new ChargeResult { Success = true, ResultData = url };
+		}
+	}
+}
