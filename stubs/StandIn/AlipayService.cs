@@ -10,7 +10,7 @@ namespace StandIn {
 	{
 		public ChargeResult MoneyChargeByModel(String machineKey, String chargeCost, String donateCost)
 		{
-			return Answer(IsCharge(machineKey, chargeCost), "alipay", "key=" + machineKey + "&cost=" + chargeCost + "&donate=" + donateCost);
+			return Charge("alipay", machineKey, chargeCost, donateCost);
 		}
 
 		public ChargeResult MoneyChargeCode(String machineKey, String productCode)
@@ -20,33 +20,33 @@ namespace StandIn {
 
 		public ChargeResult WxPayChargeByModel(String machineKey, String chargeCost, String donateCost)
 		{
-			return Answer(IsCharge(machineKey, chargeCost), "wxpay", "key=" + machineKey + "&cost=" + chargeCost + "&donate=" + donateCost);
+			return Charge("wxpay", machineKey, chargeCost, donateCost);
 		}
 
 		public ChargeResult PackageAliPayByModel(String productCode, String outTradeNo, int packIndex)
 		{
-			return Answer(IsPackage(productCode, outTradeNo, packIndex), "alipay", "product=" + productCode + "&order=" + outTradeNo + "&pack=" + packIndex);
+			return Package("alipay", productCode, outTradeNo, packIndex);
 		}
 
 		public ChargeResult PackageWebPayByModel(String productCode, String outTradeNo, int packIndex)
 		{
-			return Answer(IsPackage(productCode, outTradeNo, packIndex), "web", "product=" + productCode + "&order=" + outTradeNo + "&pack=" + packIndex);
+			return Package("web", productCode, outTradeNo, packIndex);
 		}
 
 		public ChargeResult PackageWxPayByModel(String productCode, String outTradeNo, int packIndex)
 		{
-			return Answer(IsPackage(productCode, outTradeNo, packIndex), "wxpay", "product=" + productCode + "&order=" + outTradeNo + "&pack=" + packIndex);
+			return Package("wxpay", productCode, outTradeNo, packIndex);
 		}
 
-		private static bool IsCharge(String machineKey, String chargeCost)
+		private static ChargeResult Charge(String kind, String machineKey, String chargeCost, String donateCost)
 		{
 			decimal cost;
-			return !String.IsNullOrEmpty(machineKey) && decimal.TryParse(chargeCost, NumberStyles.Number, CultureInfo.InvariantCulture, out cost) && cost > 0;
+			return Answer(!String.IsNullOrEmpty(machineKey) && decimal.TryParse(chargeCost, NumberStyles.Number, CultureInfo.InvariantCulture, out cost) && cost > 0, kind, "key=" + machineKey + "&cost=" + chargeCost + "&donate=" + donateCost);
 		}
 
-		private static bool IsPackage(String productCode, String outTradeNo, int packIndex)
+		private static ChargeResult Package(String kind, String productCode, String outTradeNo, int packIndex)
 		{
-			return !String.IsNullOrEmpty(productCode) && !String.IsNullOrEmpty(outTradeNo) && packIndex >= 0;
+			return Answer(!String.IsNullOrEmpty(productCode) && !String.IsNullOrEmpty(outTradeNo) && packIndex >= 0, kind, "product=" + productCode + "&order=" + outTradeNo + "&pack=" + packIndex);
 		}
 
 		/// <summary>
