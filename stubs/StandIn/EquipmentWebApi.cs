@@ -11,11 +11,10 @@ namespace StandIn {
 	{
 		public static void Serve(HttpListener listener)
 		{
-			XElement data = Program.LoadData();
 			while (true) {
 				HttpListenerContext context = listener.GetContext();
 				HttpListenerRequest request = context.Request;
-				XElement item = data.Elements("ChargeItem").FirstOrDefault(e => (String)e.Attribute("EquipmentID") == request.QueryString["equipmentId"] && (String)e.Attribute("ChargeType") == request.QueryString["chargeType"]);
+				XElement item = Program.Data.Elements("ChargeItem").FirstOrDefault(e => (String)e.Attribute("EquipmentID") == request.QueryString["equipmentId"] && (String)e.Attribute("ChargeType") == request.QueryString["chargeType"]);
 				if (request.Url.AbsolutePath != "/api/ChargeItem" || item == null) {
 					context.Response.StatusCode = 404;
 				} else {

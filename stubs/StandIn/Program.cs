@@ -33,12 +33,9 @@ namespace StandIn {
 		}
 
 		/// <summary>
-		/// StandIn.xml: the stand-ins' settings and tariff items.
+		/// StandIn.xml, read once: the stand-ins' settings and tariff items.
 		/// </summary>
-		internal static XElement LoadData()
-		{
-			return XElement.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "StandIn.xml"));
-		}
+		internal static readonly XElement Data = XElement.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "StandIn.xml"));
 
 		private static void Open(Type service, Type contract, String address)
 		{

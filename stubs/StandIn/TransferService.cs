@@ -3,7 +3,6 @@ using BJJ.Base.AlipayService;
 using BJJ.Base.TransferService;
 using System;
 using System.Globalization;
-using System.Xml.Linq;
 
 namespace StandIn {
 	public class TransferService : ITransferService
@@ -13,12 +12,11 @@ namespace StandIn {
 			if (String.IsNullOrEmpty(customerCode) || cost <= 0) {
 				return new DonateCostResult { ErrorCode = (int)ErrorCodeEnum.PARAM_NOT_VALIDATED };
 			}
-			XElement settings = Program.LoadData();
-			String bonus = Math.Round(cost * (double)settings.Attribute("DonateRate"), 2).ToString(CultureInfo.InvariantCulture);
+			String bonus = Math.Round(cost * (double)Program.Data.Attribute("DonateRate"), 2).ToString(CultureInfo.InvariantCulture);
 			return new DonateCostResult {
 				Success = true,
-				ResultData = new DonateCostData { Cost = bonus, DonateTime = bonus, TCost = (String)settings.Attribute("TCost") },
-				ExtraInfo = (String)settings.Attribute("ServiceType")
+				ResultData = new DonateCostData { Cost = bonus, DonateTime = bonus, TCost = (String)Program.Data.Attribute("TCost") },
+				ExtraInfo = (String)Program.Data.Attribute("ServiceType")
 			};
 		}
 	}
