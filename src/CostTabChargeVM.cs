@@ -436,9 +436,9 @@ namespace NORNETO.Base.ViewModel.Balance
 
 
                 // RowCash products on non-Grade2 pages get a one-step lime reward entry built from
-                // DonateTime. Entries are appended on every successful response, not replaced.
-                // double.Parse throws if DonateTime is empty.
-                if (calcDCostMachineType != MachineTypeEnum.Grade2Machine && machineSettings.ProductType == EnumProductType.RowCash)
+                // DonateTime, when there is one. Entries are appended on every successful response,
+                // not replaced.
+                if (calcDCostMachineType != MachineTypeEnum.Grade2Machine && machineSettings.ProductType == EnumProductType.RowCash && !string.IsNullOrEmpty(e.Result.ResultData.DonateTime))
 
                 {
 
@@ -669,7 +669,6 @@ namespace NORNETO.Base.ViewModel.Balance
 
                 // Amounts of 5 × MachineStep or more are pulled back to 4 × MachineStep unless
                 // flag 9 is set. With MachineStep 2, any amount from 10 up becomes 8.
-                // decimal.Parse throws on an empty or non-numeric cost.
                 if (decimal.Parse(this.ActualChargeCost) >= decimal.Parse(Convert.ToString(5 * this.MachineStep)) && this.ChargeTCostList[9] == false)
 
                 {
@@ -1009,8 +1008,9 @@ namespace NORNETO.Base.ViewModel.Balance
 
 
         /// <summary>
-        /// An empty amount passes. Only the integer part before '.' is compared with 4 ×
-        /// MachineStep: with MachineStep 3, "11.9" fails and "12" passes.
+        /// An empty amount fails without a message, one that is not a number fails with it. Only
+        /// the integer part is compared with 4 × MachineStep: with MachineStep 3, "11.9" fails and
+        /// "12" passes.
         /// </summary>
         protected override bool ValidateCost()
 
@@ -1020,11 +1020,11 @@ namespace NORNETO.Base.ViewModel.Balance
 
             {
 
-                var chargeCost = this.ChargeCost.Split('.');
+                decimal chargeCost;
 
 
 
-                if (Convert.ToInt32(chargeCost[0]) < (4 * this.MachineStep))
+                if (!decimal.TryParse(this.ChargeCost, out chargeCost) || decimal.Truncate(chargeCost) < (4 * this.MachineStep))
 
                 {
 
@@ -1038,7 +1038,7 @@ namespace NORNETO.Base.ViewModel.Balance
 
 
 
-            return true;
+            return !string.IsNullOrEmpty(this.ChargeCost);
 
         }
 

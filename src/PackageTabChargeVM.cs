@@ -97,6 +97,10 @@ namespace NORNETO.Base.ViewModel.Balance
 
 
 
+        private EventHandler<BJJ.Base.AlipayService.PackageWebPayByModelCompletedEventArgs> webPayByModelCompleted;
+
+
+
         /// <summary>
         /// An invalid tab still proceeds after UpdateCostTabValidate; only a missing selection
         /// stops the charge.
@@ -183,7 +187,9 @@ namespace NORNETO.Base.ViewModel.Balance
 
                     case "ALIPAY1":
 
-                        Aliclient.PackageWebPayByModelCompleted += (sd, e) =>
+                        Aliclient.PackageWebPayByModelCompleted -= webPayByModelCompleted;
+
+                        webPayByModelCompleted = (sd, e) =>
 
                         {
 
@@ -229,6 +235,8 @@ namespace NORNETO.Base.ViewModel.Balance
                             }
 
                         };
+
+                        Aliclient.PackageWebPayByModelCompleted += webPayByModelCompleted;
 
 
 
