@@ -72,9 +72,9 @@ namespace NORNETO.Base.Model {
 			get; set;
 		}
 
-		public void ShowPannel()
+		public void ShowPanel()
 		{
-			MachinePanelServices.ShowPannel();
+			MachinePanelServices.ShowPanel();
 		}
 	}
 }

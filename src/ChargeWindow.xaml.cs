@@ -10,7 +10,7 @@ namespace NORNETO.Base {
 		public ChargeWindow()
 		{
 			InitializeComponent();
-			AppDataProxy.Instance.SetHelperEvt += (sender, args) => HelpTopic.Text = args.HelpModleType;
+			AppDataProxy.Instance.SetHelperEvt += (sender, args) => HelpTopic.Text = args.HelpModelType;
 		}
 	}
 }

@@ -3,7 +3,7 @@ using System;
 namespace BJJ.Base.ModelBase {
 	public class ConfigTabResultEvtEventArgs : EventArgs
 	{
-		public String HelpModleType
+		public String HelpModelType
 		{
 			get; set;
 		}

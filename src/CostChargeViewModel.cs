@@ -75,7 +75,7 @@ namespace NORNETO.Base.ViewModel.Balance {
 			curTabViewModel = (BaseTabChargeViewModel)TabControlList[TabSelectedIndex];
 			ConfigTabResultEvtEventArgs configTabResultEvtEventArgs = new ConfigTabResultEvtEventArgs();
 			// LocalKind is cast to EnumHelpModel. A value with no member gives a null name.
-			configTabResultEvtEventArgs.HelpModleType = Enum.GetName(typeof(EnumHelpModel), (EnumHelpModel)curTabViewModel.ChargeItemModel.LocalKind);
+			configTabResultEvtEventArgs.HelpModelType = Enum.GetName(typeof(EnumHelpModel), (EnumHelpModel)curTabViewModel.ChargeItemModel.LocalKind);
 			configTabResultEvtEventArgs.ServiceItemID = curTabViewModel.ChargeItemModel.ServiceItemID;
 			configTabResultEvtEventArgs.LocalKind = curTabViewModel.ChargeItemModel.LocalKind;
 			AppDataProxy.Instance.OnSetHelperEvt(this, configTabResultEvtEventArgs);

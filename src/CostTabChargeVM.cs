@@ -107,7 +107,7 @@ namespace NORNETO.Base.ViewModel.Balance
 
 
 
-        public bool Calcunating_DonateCost
+        public bool CalculatingDonateCost
 
         {
 
@@ -131,7 +131,7 @@ namespace NORNETO.Base.ViewModel.Balance
 
 
 
-        public RelayCommand<BJJ.Controls.Extend.RoutedEventWithElement> NumberIputCmd
+        public RelayCommand<BJJ.Controls.Extend.RoutedEventWithElement> NumberInputCmd
 
         {
 
@@ -190,7 +190,7 @@ namespace NORNETO.Base.ViewModel.Balance
 
 
 
-            #region ChargeChargeCmd
+            #region ChargeCodeCmd
 
 
 
@@ -210,11 +210,11 @@ namespace NORNETO.Base.ViewModel.Balance
 
             // number keyboard input command
 
-            NumberIputCmd = new RelayCommand<BJJ.Controls.Extend.RoutedEventWithElement>((obj) =>
+            NumberInputCmd = new RelayCommand<BJJ.Controls.Extend.RoutedEventWithElement>((obj) =>
 
             {
 
-                this.NumberIput(obj);
+                this.NumberInput(obj);
 
             });
 
@@ -267,7 +267,7 @@ namespace NORNETO.Base.ViewModel.Balance
             // Only one calculation runs at a time: the flag is set in InvokeCalcDonateCost and
             // cleared in the completion handler. Missing or empty inputs return without any
             // message.
-            if (!IsValidated || string.IsNullOrEmpty(this.CustomerCode) || this.Calcunating_DonateCost || string.IsNullOrEmpty(cost))
+            if (!IsValidated || string.IsNullOrEmpty(this.CustomerCode) || this.CalculatingDonateCost || string.IsNullOrEmpty(cost))
 
             {
 
@@ -305,7 +305,7 @@ namespace NORNETO.Base.ViewModel.Balance
 
         {
 
-            this.Calcunating_DonateCost = true;
+            this.CalculatingDonateCost = true;
 
 
 
@@ -340,7 +340,7 @@ namespace NORNETO.Base.ViewModel.Balance
 
             // Cleared before any early return, so a cancelled or failed call does not block the
             // next calculation.
-            this.Calcunating_DonateCost = false;
+            this.CalculatingDonateCost = false;
 
 
 
@@ -512,7 +512,7 @@ namespace NORNETO.Base.ViewModel.Balance
         /// first, "OK" does nothing and "*" toggles between 4 and 6. Any other function key
         /// replaces the whole amount with its text.
         /// </summary>
-        private void NumberIput(BJJ.Controls.Extend.RoutedEventWithElement routedEventWithElement)
+        private void NumberInput(BJJ.Controls.Extend.RoutedEventWithElement routedEventWithElement)
 
         {
 
@@ -825,7 +825,7 @@ namespace NORNETO.Base.ViewModel.Balance
 
                 machineSettings.IsBalancePanelAvailable = true;
 
-                machineSettings.ShowPannel();
+                machineSettings.ShowPanel();
 
 
 
@@ -912,7 +912,7 @@ namespace NORNETO.Base.ViewModel.Balance
 
                 (ServiceLocator.Current.GetInstance<BalanceConfigModel>()).IsBalancePanelAvailable = true;
 
-                NORNETO.Base.Service.MachinePanelServices.ShowPannel();
+                NORNETO.Base.Service.MachinePanelServices.ShowPanel();
 
 
 
@@ -991,11 +991,11 @@ namespace NORNETO.Base.ViewModel.Balance
 
 
 
-        private bool PromptMesg(string mesg)
+        private bool PromptMessage(string message)
 
         {
 
-            if (PromptMsg.Show(mesg))
+            if (PromptMsg.Show(message))
 
                 return true;
 
@@ -1028,7 +1028,7 @@ namespace NORNETO.Base.ViewModel.Balance
 
                 {
 
-                    this.PromptMesg("游戏币数量不符合实际最低投币量");
+                    this.PromptMessage("游戏币数量不符合实际最低投币量");
 
                     return false;
 

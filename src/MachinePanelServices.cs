@@ -6,7 +6,7 @@ namespace NORNETO.Base.Service {
 		/// <summary>
 		/// Brings back the machine panel, the main window.
 		/// </summary>
-		public static void ShowPannel()
+		public static void ShowPanel()
 		{
 			Application.Current.MainWindow.Show();
 		}

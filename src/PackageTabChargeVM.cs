@@ -222,7 +222,7 @@ namespace NORNETO.Base.ViewModel.Balance
 
                                     balanceCfg.IsBalancePanelAvailable = true;
 
-                                    NORNETO.Base.Service.MachinePanelServices.ShowPannel();
+                                    NORNETO.Base.Service.MachinePanelServices.ShowPanel();
 
 
 
@@ -334,7 +334,7 @@ namespace NORNETO.Base.ViewModel.Balance
 
                 balanceCfg.IsBalancePanelAvailable = true;
 
-                NORNETO.Base.Service.MachinePanelServices.ShowPannel();
+                NORNETO.Base.Service.MachinePanelServices.ShowPanel();
 
 
 
@@ -405,7 +405,7 @@ namespace NORNETO.Base.ViewModel.Balance
 
                 balanceCfg.IsBalancePanelAvailable = true;
 
-                NORNETO.Base.Service.MachinePanelServices.ShowPannel();
+                NORNETO.Base.Service.MachinePanelServices.ShowPanel();
 
 
 
