@@ -138,61 +138,55 @@ namespace NORNETO.Base.ViewModel.Balance {
 		public BaseTabChargeViewModel(String headerstr, int lkind, int ikind)
 		{
 			this.Header = headerstr;
-			int i = 0;
+			int equipmentId = 0;
 			if (ikind == 8) {
-				i = 0;
 				SwitchEquipmentInfoModel switchEquipmentInfoModel = new SwitchEquipmentInfoModel();
 				List<ServiceItemModel> list = new FileEquipmentInfoDB().RetrieveServiceItemModel();
-				bool flag = false;
-				bool result;
-				using (List<ServiceItemModel>.Enumerator enumerator = list.GetEnumerator()) {
-					while (enumerator.MoveNext()) {
-						ServiceItemModel serviceItemModel = enumerator.Current;
-						EquipmentModel equipmentModelByServiceItem = switchEquipmentInfoModel.GetEquipmentModelByServiceItem(serviceItemModel.EquipmentItemID);
-						// The first matching service item wins. lkind must be one of the item's
-						// comma-separated charge types.
-						if ((equipmentModelByServiceItem != null && serviceItemModel.EquipmentItemCode.ToString() == "297") || (equipmentModelByServiceItem != null && (equipmentModelByServiceItem.EquipmentClassID == 23 || equipmentModelByServiceItem.EquipmentClassID == 81 || (equipmentModelByServiceItem.EquipmentClassID == 11 && equipmentModelByServiceItem.EquipmentKindID == 15)) && serviceItemModel.Get("ChargeTypeList").ToString().Split(',').Contains(lkind.ToString()))) {
-							flag = true;
-							i = equipmentModelByServiceItem.EquipmentID;
-							break;
-						}
+				bool found = false;
+				foreach (ServiceItemModel serviceItemModel in list) {
+					EquipmentModel equipmentModelByServiceItem = switchEquipmentInfoModel.GetEquipmentModelByServiceItem(serviceItemModel.EquipmentItemID);
+					// The first matching service item wins. lkind must be one of the item's
+					// comma-separated charge types.
+					if ((equipmentModelByServiceItem != null && serviceItemModel.EquipmentItemCode.ToString() == "297") || (equipmentModelByServiceItem != null && (equipmentModelByServiceItem.EquipmentClassID == 23 || equipmentModelByServiceItem.EquipmentClassID == 81 || (equipmentModelByServiceItem.EquipmentClassID == 11 && equipmentModelByServiceItem.EquipmentKindID == 15)) && serviceItemModel.Get("ChargeTypeList").ToString().Split(',').Contains(lkind.ToString()))) {
+						found = true;
+						equipmentId = equipmentModelByServiceItem.EquipmentID;
+						break;
 					}
-					result = flag;
 				}
-				if (result) {
-					ChargeItemModel = BLLEquipmentService.RetrieveChargeItem(i, lkind);
+				if (found) {
+					ChargeItemModel = BLLEquipmentService.RetrieveChargeItem(equipmentId, lkind);
 				} else {
 					// With no match an empty item is used instead of null, so bindings still
 					// resolve.
 					ChargeItemModel = new ChargeItemModel();
 				}
 			} else {
-				ChargeItemModel = BLLEquipmentService.RetrieveChargeItem((int)ikind,lkind);
+				ChargeItemModel = BLLEquipmentService.RetrieveChargeItem(ikind,lkind);
 			}
 
 			if (ChargeItemModel == null)
 			{
 				ChargeItemModel = new ChargeItemModel();
 			} else {
-				SwitchEquipmentInfoModel switchEquipmentInfoModel2 = new SwitchEquipmentInfoModel();
-				EquipmentModel equipmentModelByServiceItem2 = switchEquipmentInfoModel2.GetEquipmentModelByServiceItem(ChargeItemModel.ServiceItemID);
-				if (equipmentModelByServiceItem2 != null) {
+				SwitchEquipmentInfoModel switchEquipmentInfoModel = new SwitchEquipmentInfoModel();
+				EquipmentModel equipmentModelByServiceItem = switchEquipmentInfoModel.GetEquipmentModelByServiceItem(ChargeItemModel.ServiceItemID);
+				if (equipmentModelByServiceItem != null) {
 					// The relay address from the equipment record replaces the item's own address
 					// only when a record is found.
-					ChargeItemModel.IOAddr = equipmentModelByServiceItem2.IOAddress;
+					ChargeItemModel.IOAddr = equipmentModelByServiceItem.IOAddress;
 				}
 				FormulaParser formulaParser = new FormulaParser();
-				bool flag2 = false;
-				float num = 0f;
+				bool isRunning = false;
+				float usedTime = 0f;
 				if (!string.IsNullOrEmpty(ChargeItemModel.IOAddr)) {
 					try {
-						double[] array = AIOHelperClient.DOGetFormalStatus(formulaParser.AddressToArr(ChargeItemModel.IOAddr));
+						double[] relayStatus = AIOHelperClient.DOGetFormalStatus(formulaParser.AddressToArr(ChargeItemModel.IOAddr));
 						// Which status channel must read zero depends on EquipON.
-						if (array != null && array.Length > 0 && ((ChargeItemModel.EquipON == 1 && array[0] == 0.0) || (ChargeItemModel.EquipON == 0 && array[1] == 0.0))) {
-							flag2 = true;
-							// Used time is scaled from array[0]. For example, 0.5 gives about
-							// 4320.
-							num = (float)(array[0] / 0.00011574f);
+						if (relayStatus != null && relayStatus.Length > 0 && ((ChargeItemModel.EquipON == 1 && relayStatus[0] == 0.0) || (ChargeItemModel.EquipON == 0 && relayStatus[1] == 0.0))) {
+							isRunning = true;
+							// Used time is scaled from relayStatus[0]. For example, 0.5 gives
+							// about 4320.
+							usedTime = (float)(relayStatus[0] / 0.00011574f);
 						}
 					} catch (Exception ex) {
 						// A failed relay read is only logged. The item keeps its loaded values and
@@ -203,11 +197,11 @@ namespace NORNETO.Base.ViewModel.Balance {
 				// Remaining time is shown only if the relay reads as running, the item has
 				// positive time, and a run has started or the server time is after the last
 				// heartbeat.
-				if (flag2 && (double)ChargeItemModel.AvailableTimeOneSecond > 0.0 && (!string.IsNullOrEmpty(EquipmentStateModel.Instance.RunInfo.StartTime) || formulaParser.StringToDateTime(EquipmentStateModel.Instance.RunInfo.ServerTime, "yyyy-MM-dd HH:mm:ss") > BLLEquipmentService.HeartBeatTime)) {
+				if (isRunning && ChargeItemModel.AvailableTimeOneSecond > 0 && (!string.IsNullOrEmpty(EquipmentStateModel.Instance.RunInfo.StartTime) || formulaParser.StringToDateTime(EquipmentStateModel.Instance.RunInfo.ServerTime, "yyyy-MM-dd HH:mm:ss") > BLLEquipmentService.HeartBeatTime)) {
 					// For example, 3600 available and 1200 used gives LastTime 2400. This goes
 					// negative if used exceeds available.
-					ChargeItemModel.LastTime = (int)((double)ChargeItemModel.AvailableTimeOneSecond - num);
-					ChargeItemModel.HaveUsedTime = (int)num;
+					ChargeItemModel.LastTime = (int)((double)ChargeItemModel.AvailableTimeOneSecond - usedTime);
+					ChargeItemModel.HaveUsedTime = (int)usedTime;
 					if (EquipmentStateModel.Instance.GetMachine().IsVentDevice(EquipmentStateModel.Instance.RunInfo.StartTime)) {
 						ChargeItemModel.Status = LocalRunState.通风中.ToString();
 					} else {
