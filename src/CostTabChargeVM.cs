@@ -612,7 +612,7 @@ namespace NORNETO.Base.ViewModel.Balance
 
         {
 
-            ((ServiceLocator.Current.GetInstance<BalanceConfigModel>()).SelectedChargeCode) = BJJ.Base.Model.ChargeCodeModel.DefaultChargeCode.First(p => p.Code == code);
+            ServiceLocator.Current.GetInstance<BalanceConfigModel>().SelectedChargeCode = BJJ.Base.Model.ChargeCodeModel.DefaultChargeCode.First(p => p.Code == code);
 
         }
 
@@ -669,7 +669,7 @@ namespace NORNETO.Base.ViewModel.Balance
 
                 // Amounts of 5 × MachineStep or more are pulled back to 4 × MachineStep unless
                 // flag 9 is set. With MachineStep 2, any amount from 10 up becomes 8.
-                if (decimal.Parse(this.ActualChargeCost) >= decimal.Parse(Convert.ToString(5 * this.MachineStep)) && this.ChargeTCostList[9] == false)
+                if (decimal.Parse(this.ActualChargeCost) >= 5 * this.MachineStep && this.ChargeTCostList[9] == false)
 
                 {
 
@@ -698,7 +698,7 @@ namespace NORNETO.Base.ViewModel.Balance
 
 
                 // Same clamp as for Grade2Machine.
-                if (decimal.Parse(this.ActualChargeCost) >= decimal.Parse(Convert.ToString(5 * this.MachineStep)) && this.ChargeTCostList[9] == false)
+                if (decimal.Parse(this.ActualChargeCost) >= 5 * this.MachineStep && this.ChargeTCostList[9] == false)
 
                 {
 
@@ -712,7 +712,7 @@ namespace NORNETO.Base.ViewModel.Balance
 
 
 
-                if (decimal.Parse(this.ActualChargeCost) >= decimal.Parse(Convert.ToString(4 * this.MachineStep)))
+                if (decimal.Parse(this.ActualChargeCost) >= 4 * this.MachineStep)
 
                 {
 
@@ -910,7 +910,7 @@ namespace NORNETO.Base.ViewModel.Balance
 
                 // close panel
 
-                (ServiceLocator.Current.GetInstance<BalanceConfigModel>()).IsBalancePanelAvailable = true;
+                ServiceLocator.Current.GetInstance<BalanceConfigModel>().IsBalancePanelAvailable = true;
 
                 NORNETO.Base.Service.MachinePanelServices.ShowPanel();
 
@@ -945,7 +945,7 @@ namespace NORNETO.Base.ViewModel.Balance
 
                     // Started without waiting. Every successful response starts another refresh
                     // loop.
-                    var palmRefreshCodeTask = System.Threading.Tasks.Task.Factory.StartNew(Send2Palm.LoopRefreshQRCodeToPalm, System.Threading.Tasks.TaskCreationOptions.PreferFairness);
+                    System.Threading.Tasks.Task.Factory.StartNew(Send2Palm.LoopRefreshQRCodeToPalm, System.Threading.Tasks.TaskCreationOptions.PreferFairness);
 
 
 
@@ -967,9 +967,7 @@ namespace NORNETO.Base.ViewModel.Balance
 
                     // A missing URL is reported as QR_PARAM_NOT_VALIDATED, and nothing is shown if
                     // that code has no text. Failed calls are not reported by this handler.
-                    BJJ.Base.AlipayService.ErrorCodeEnum errorCode = BJJ.Base.AlipayService.ErrorCodeEnum.QR_PARAM_NOT_VALIDATED;
-
-                    if (!GYGC.GetErrorMessage((int)errorCode, out msg))
+                    if (!GYGC.GetErrorMessage((int)BJJ.Base.AlipayService.ErrorCodeEnum.QR_PARAM_NOT_VALIDATED, out msg))
 
                     {
 
@@ -995,13 +993,7 @@ namespace NORNETO.Base.ViewModel.Balance
 
         {
 
-            if (PromptMsg.Show(message))
-
-                return true;
-
-
-
-            return false;
+            return PromptMsg.Show(message);
 
         }
 

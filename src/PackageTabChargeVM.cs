@@ -438,7 +438,7 @@ namespace NORNETO.Base.ViewModel.Balance
 
                     // Started without waiting. Each successful response starts another refresh
                     // loop.
-                    var palmRefreshCodeTask = System.Threading.Tasks.Task.Factory.StartNew(Send2Palm.LoopRefreshQRCodeToPalm, System.Threading.Tasks.TaskCreationOptions.PreferFairness);
+                    System.Threading.Tasks.Task.Factory.StartNew(Send2Palm.LoopRefreshQRCodeToPalm, System.Threading.Tasks.TaskCreationOptions.PreferFairness);
 
 
 
